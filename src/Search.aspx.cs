@@ -11,7 +11,8 @@ namespace Searcher
     using Lucene.Net.Analysis;
     using Lucene.Net.Documents;
     using Lucene.Net.Analysis.Standard;
-    using Lucene.Net.QueryParsers;
+    using Lucene.Net.QueryParsers.Classic;
+    using Lucene.Net.Util;
 
 	/// <summary>
 	/// ASPX C# DotLucene Search Implementation
@@ -72,42 +73,42 @@ namespace Searcher
 			DateTime now = DateTime.Now;
 			string indexDir = Server.MapPath("index");
             IndexSearcher searcher = new
-    IndexSearcher(indexDir);
+    IndexSearcher(DirectoryReader.Open(Lucene.Net.Store.FSDirectory.Open(indexDir)));
 			string qry = Query;
 			QueryParser parser = new
-    QueryParser("J_msgContent_bai", new
-    StandardAnalyzer());
+    QueryParser(LuceneVersion.LUCENE_48, "J_msgContent_bai", new
+    StandardAnalyzer(LuceneVersion.LUCENE_48));
 			Lucene.Net.Search.Query query = parser.Parse(qry);
 			
 			Results.Columns.Add("J_title_bai", typeof(string));
 			Results.Columns.Add("J_msgContent_bai", typeof(string));
 			Results.Columns.Add("J_URL_bai", typeof(string));
-			Hits hits =  searcher.Search(query);
-			total = hits.Length();
-			Lucene.Net.Highlight.Formatter fm=new Lucene.Net.Highlight.SimpleHTMLFormatter("<font color='#FF0000'>","</font>");
-			Lucene.Net.Highlight.Highlighter highlighter=new Lucene.Net.Highlight.Highlighter(fm,new Lucene.Net.Highlight.QueryScorer(query));
-			highlighter.SetTextFragmenter(new Lucene.Net.Highlight.SimpleFragmenter(100));
+			TopDocs hits =  searcher.Search(query, int.MaxValue);
+			total = hits.TotalHits;
+			Lucene.Net.Search.Highlight.IFormatter fm=new Lucene.Net.Search.Highlight.SimpleHTMLFormatter("<font color='#FF0000'>","</font>");
+			Lucene.Net.Search.Highlight.Highlighter highlighter=new Lucene.Net.Search.Highlight.Highlighter(fm,new Lucene.Net.Search.Highlight.QueryScorer(query));
+			highlighter.TextFragmenter = new Lucene.Net.Search.Highlight.SimpleFragmenter(100);
 			startAt = initStartAt();	
 
 			int end = smallerOf(total, maxResults + startAt);				
 			for (int i=startAt; i<end; i++) 
 			{
                     //创建一个新的StandardAnalyzer，用于“摘要”生成
-                    Analyzer analyzer = new StandardAnalyzer();
-				Document doc = hits.Doc(i);
+                    Analyzer analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_48);
+				Document doc = searcher.Doc(hits.ScoreDocs[i].Doc);
 				DataRow row = Results.NewRow();
 				row["J_title_bai"] = doc.Get("J_title_bai");
-                    row["J_title_bai"] =highlighter.GetBestFragments(analyzer.TokenStream("J_title_bai", new StringReader(doc.Get("J_title_bai"))),doc.Get("J_title_bai"),0,"...");
+                    row["J_title_bai"] =highlighter.GetBestFragments(analyzer.GetTokenStream("J_title_bai", new StringReader(doc.Get("J_title_bai"))),doc.Get("J_title_bai"),0,"...");
                     if (row["J_title_bai"].ToString() =="")
                     {
                         row["J_title_bai"] = doc.Get("J_title_bai");
                     }
 				row["J_URL_bai"] = doc.Get("J_URL_bai");
 				String text=doc.Get("J_msgContent_bai");
-                    row["J_msgContent_bai"] = highlighter.GetBestFragments(analyzer.TokenStream("J_msgContent_bai", new StringReader(doc.Get("J_msgContent_bai"))), text,2,"...");
+                    row["J_msgContent_bai"] = highlighter.GetBestFragments(analyzer.GetTokenStream("J_msgContent_bai", new StringReader(doc.Get("J_msgContent_bai"))), text,2,"...");
                     Results.Rows.Add(row);
 			}
-			searcher.Close();
+			searcher.IndexReader.Dispose();
 			duration = DateTime.Now - now;
 			fromItem = startAt + 1;
 			toItem = smallerOf(startAt + maxResults, total);
