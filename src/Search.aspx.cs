@@ -68,11 +68,12 @@ namespace Searcher
 		#endregion
 		private void search()
 		{
+            IndexSearcher searcher = null;
             try
             {
 			DateTime now = DateTime.Now;
 			string indexDir = Server.MapPath("index");
-            IndexSearcher searcher = new
+            searcher = new
     IndexSearcher(DirectoryReader.Open(Lucene.Net.Store.FSDirectory.Open(indexDir)));
 			string qry = Query;
 			QueryParser parser = new
@@ -108,7 +109,6 @@ namespace Searcher
                     row["J_msgContent_bai"] = highlighter.GetBestFragments(analyzer.GetTokenStream("J_msgContent_bai", new StringReader(doc.Get("J_msgContent_bai"))), text,2,"...");
                     Results.Rows.Add(row);
 			}
-			searcher.IndexReader.Dispose();
 			duration = DateTime.Now - now;
 			fromItem = startAt + 1;
 			toItem = smallerOf(startAt + maxResults, total);
@@ -116,6 +116,10 @@ namespace Searcher
             catch (Exception)
             {
                 Response.Write("<font color='#FF0000'>搜索似乎发生了不小的错误,请尽快联系我们.www.zenvanix.com QQ:10000000</font>");
+            }
+            finally
+            {
+                if (searcher != null) searcher.IndexReader.Dispose();
             }
 		}
 		
