@@ -75,11 +75,10 @@ namespace Searcher
 			string indexDir = Server.MapPath("index");
             searcher = new
     IndexSearcher(DirectoryReader.Open(Lucene.Net.Store.FSDirectory.Open(indexDir)));
-			string qry = Query;
 			QueryParser parser = new
     QueryParser(LuceneVersion.LUCENE_48, "J_msgContent_bai", new
     StandardAnalyzer(LuceneVersion.LUCENE_48));
-			Lucene.Net.Search.Query query = parser.Parse(qry);
+			Lucene.Net.Search.Query query = parser.Parse(Query);
 			
 			Results.Columns.Add("J_title_bai", typeof(string));
 			Results.Columns.Add("J_msgContent_bai", typeof(string));
@@ -105,8 +104,7 @@ namespace Searcher
                         row["J_title_bai"] = doc.Get("J_title_bai");
                     }
 				row["J_URL_bai"] = doc.Get("J_URL_bai");
-				String text=doc.Get("J_msgContent_bai");
-                    row["J_msgContent_bai"] = highlighter.GetBestFragments(analyzer.GetTokenStream("J_msgContent_bai", new StringReader(doc.Get("J_msgContent_bai"))), text,2,"...");
+                    row["J_msgContent_bai"] = highlighter.GetBestFragments(analyzer.GetTokenStream("J_msgContent_bai", new StringReader(doc.Get("J_msgContent_bai"))), doc.Get("J_msgContent_bai"),2,"...");
                     Results.Rows.Add(row);
 			}
 			duration = DateTime.Now - now;
@@ -166,7 +164,7 @@ namespace Searcher
 		{
 			if (active)
 			{
-				return "<a href=\"Search.aspx?q=" + HttpUtility.UrlEncode(Query.ToString()) + "&start=" + start + "\">" + number + "</a>";
+				return "<a href=\"Search.aspx?q=" + HttpUtility.UrlEncode(Query) + "&start=" + start + "\">" + number + "</a>";
 			}
 			else
 			{
